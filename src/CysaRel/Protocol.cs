@@ -75,6 +75,11 @@ namespace CysaRel
             Name = name;
         }
 
+        static TagInfo()
+        {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
+        }
+
         public void SetCRCBytes(byte[] value, int start, int length)
         {
             CRCBytes = GetData(value, start, length);

@@ -154,7 +154,7 @@ namespace CysaRel
                 Row[6] = "1";
                 Row[7] = rssi;
                 for (int i = 0; i <= 16; i++) Row[8 + i] = "0";
-                Row[8 + System.Convert.ToInt32(ant)] = "1";
+                Row[8 + AntNO] = "1";
                 Row[25] = GetAntString(Row);
                 Table.Rows.Add(Row);
                 Table.AcceptChanges();
@@ -167,7 +167,7 @@ namespace CysaRel
                     Row.BeginEdit();
                     Row[6] = (System.Convert.ToInt32(Row[6]) + 1).ToString();
                     Row[7] = rssi;
-                    Row[8 + System.Convert.ToInt32(ant)] = (System.Convert.ToInt32(Row[8 + System.Convert.ToInt32(ant)]) + 1).ToString();
+                    Row[8 + AntNO] = (System.Convert.ToInt32(Row[8 + AntNO]) + 1).ToString();
                     Row[25] = GetAntString(Row);
                     Row.EndEdit();
                 }
