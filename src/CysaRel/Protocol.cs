@@ -661,40 +661,40 @@ namespace CysaRel
             decStr = decStr.Replace(" ", "").ToUpper();
             decStr = decStr.Replace("-", "").ToUpper();
             int length = decStr.Length;
-            ulong vulue;
+            ulong value;
             try
             {
-                vulue = Convert.ToUInt64(decStr);
+                value = Convert.ToUInt64(decStr);
             }
             catch
             {
-                vulue = 0;
+                value = 0;
             }
-            if (vulue < (ulong)(Math.Pow(10.0, length) - 1))
-                vulue++;
+            if (value < (ulong)(Math.Pow(10.0, length) - 1))
+                value++;
             else
-                vulue = 0;
+                value = 0;
 
-            return vulue.ToString().PadLeft(length, '0');
+            return value.ToString().PadLeft(length, '0');
         }
 
         public static string MinusDecString(string decStr)
         {
             int length = decStr.Length;
-            ulong vulue;
+            ulong value;
             try
             {
-                vulue = Convert.ToUInt64(decStr);
+                value = Convert.ToUInt64(decStr);
             }
             catch
             {
-                vulue = 0;
+                value = 0;
             }
-            if (vulue == 0)
-                vulue = (ulong)(Math.Pow(10.0, length) - 1);
+            if (value == 0)
+                value = (ulong)(Math.Pow(10.0, length) - 1);
             else
-                vulue--;
-            return vulue.ToString().PadLeft(length, '0');
+                value--;
+            return value.ToString().PadLeft(length, '0');
         }
         #endregion
 
