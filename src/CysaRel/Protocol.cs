@@ -342,11 +342,11 @@ namespace CysaRel
             stream.Write(bytArray, 0, bytArray.Length);
             stream.Seek(0, SeekOrigin.Begin);
 
-            string rebytArray = (string)formatter.Deserialize(stream);
+            string chnStr = (string)formatter.Deserialize(stream);
 
             stream.Close();
 
-            return rebytArray;
+            return chnStr;
         }
 
         private sealed class StringOnlyBinder : System.Runtime.Serialization.SerializationBinder
