@@ -143,19 +143,19 @@ namespace CysaRel
         }
         public void Append(byte[] iDataArray)
         {
-            int com = 0;
+            int pos = 0;
             int len = iDataArray.Length;
             try
             {
-                this.Preamble = iDataArray[com++];
-                this.Address[0] = iDataArray[com++];
-                this.Address[1] = iDataArray[com++];
-                this.Code = iDataArray[com++];
-                this.Type = iDataArray[com++];
-                this.Length = iDataArray[com++];
-                this.Checksum = iDataArray[com + Length];
-                for (; com < (len > 255 ? 255 : len); com++)
-                    this.Payload[com - 6] = iDataArray[com];
+                this.Preamble = iDataArray[pos++];
+                this.Address[0] = iDataArray[pos++];
+                this.Address[1] = iDataArray[pos++];
+                this.Code = iDataArray[pos++];
+                this.Type = iDataArray[pos++];
+                this.Length = iDataArray[pos++];
+                this.Checksum = iDataArray[pos + Length];
+                for (; pos < (len > 255 ? 255 : len); pos++)
+                    this.Payload[pos - 6] = iDataArray[pos];
             }
             catch (Exception e)
             {
