@@ -623,7 +623,7 @@ namespace CysaRel
                 int value = bytArray[j];
                 if (value == 0)
                 {
-                    bytArray[j] = (byte)255;
+                    bytArray[j] = 255;
                 }
                 else
                 {
